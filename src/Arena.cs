@@ -3,8 +3,6 @@ using System;
 using UnityEngine.UI;
 using DG.Tweening;
 
-enum ClickState {Began,Moved,Ended,None };
-
 public class Arena : MyMonoBehaviour {
     private Canvas canvas;
     bool leftMouseDown = false;

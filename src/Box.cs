@@ -60,8 +60,8 @@ public class Box : MyMonoBehaviour {
 			default:
 				break;
 			}
-			// A None crate leaves the touched opponent unaffected and is not exploded.
-			if (p.boxType != BoxType.None)
+			// An Empty crate leaves the touched opponent unaffected and is not exploded.
+			if (p.boxType != BoxType.Empty)
 			{
 				p.vzriv(true);
 			}

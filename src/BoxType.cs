@@ -12,6 +12,7 @@ public enum BoxType
     Empty = 0,
     Apple = 1,
     Shlem = 2,
-    Roger = 3
+    Roger = 3,
+    Archer = 4
 }
 #endregion

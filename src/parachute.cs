@@ -10,7 +10,7 @@ public class parachute : MyMonoBehaviour
     public BoxCollider2D bc;
     public SpriteRenderer sr;
     public GameObject box;
-    public int boxType;
+    public BoxType boxType;
 	string[] type_img = {"empty", "apple", "shlem", "roger"};
     public IEnumerator coSamolikvid;
     public IEnumerator coStart;
@@ -131,10 +131,10 @@ public class parachute : MyMonoBehaviour
 	{
 	    DebugLog("generateBoxType");
 	    // Hides the previous picture first so that only one content picture is visible at a time.
-	    showTypeImage(boxType, false);
+	    showTypeImage((int)boxType, false);
 		// The integer overload excludes the upper bound, giving 0 to 3.
-		boxType = Random.Range(0, type_img.Length);
-        showTypeImage(boxType, true);
+		boxType = (BoxType)Random.Range(0, type_img.Length);
+        showTypeImage((int)boxType, true);
 	}
 
 

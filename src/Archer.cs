@@ -482,9 +482,9 @@ public class Archer : MyMonoBehaviour {
                 } else {
                     arena = Camera.main.GetComponent<Arena>();
                     string suffix = string.Empty;
-                    // Enemies are looked up as "enemy", then "enemy1", "enemy2" and so on,
-                    // matching how the loop builds the names.
-                    for (int i = 0; i < arena.enemyCnt; i++) {
+                    // Enemies are looked up as "enemy", then "enemy1" up to "enemy" + enemyCnt,
+                    // since createNewArcher raises enemyCnt before it names the new enemy.
+                    for (int i = 0; i <= arena.enemyCnt; i++) {
                         suffix = i == 0 ? string.Empty : i.ToString();
                         Archer en = (Archer)Cache.GetComponent("enemy" + suffix, "Archer");
                         if (en != null) {

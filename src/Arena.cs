@@ -102,9 +102,9 @@ public class Arena : MyMonoBehaviour {
             case ClickState.Began:
                 DebugLog("BEGAN POS:"+pos+"t1:"+t1);
                 if (arc!=null && !isPaused) {
-                    arc.rotateHands(t1,0f);
                     // The draw is measured from where the touch began, not from the hands.
                     arc.start_touch = t1;
+                    arc.rotateHands(t1,0f);
                 }
                 // Began and Ended are handled once and then cleared. Moved is not cleared, so the
                 // arm keeps following the last position until release.

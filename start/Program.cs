@@ -25,7 +25,8 @@ namespace Start
             return 0;
         }
 
-        /// <summary>Opens a scene afresh: no object, tween or cached lookup of an earlier one is left.</summary>
+        /// <summary>Opens a scene afresh, with no object, tween or cached lookup of an earlier one
+        /// left, and runs its first frame.</summary>
         public static void Open(string scene)
         {
             Scenes.Register();
@@ -33,6 +34,7 @@ namespace Start
             DOTween.KillAll();
             Cache.Clear();
             Engine.Load(scene);
+            Engine.Step();
         }
 
         /// <summary>Runs one typed command; an input lasts one frame.</summary>
@@ -89,7 +91,7 @@ namespace Start
                 var live = a.transform.Find("livebar/live");
                 var helmet = a.transform.Find("shlem2");
                 Console.WriteLine("archer " + a.name + " " + (Vector2)a.transform.position
-                    + " life " + Math.Round(live.localScale.y / 1.12f) + " hands " + Math.Round(a.transform.Find("hands").eulerAngles.z)
+                    + " life " + Math.Round(live.localScale.y / 1.12f) + " hands " + (int)Math.Round((a.transform.Find("hands").eulerAngles.z + 180) % 360 - 180)
                     + On(helmet.gameObject.activeSelf && helmet.GetComponent<Rigidbody2D>().isKinematic, "helmet")
                     + On(a.transform.Find("apple") is Transform apple && apple.gameObject.activeSelf, "apple"));
             }

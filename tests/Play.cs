@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -21,13 +22,15 @@ static class Play
     }
 
     /// <summary>Runs the commands and returns what they printed.</summary>
-    public static string Do(params string[] commands)
+    public static string Do(params string[] commands) => Printed(() => { foreach (string c in commands) Program.Run(c); });
+
+    public static string Printed(Action action)
     {
         TextWriter old = Console.Out;
         var printed = new StringWriter();
         Console.SetOut(printed);
         try {
-            foreach (string c in commands) Program.Run(c);
+            action();
         } finally {
             Console.SetOut(old);
         }
@@ -37,6 +40,20 @@ static class Play
     /// <summary>The screen pixels of a world point.</summary>
     public static string At(float x, float y) => FormattableString.Invariant($"{640 + x * 72} {360 + y * 72}");
 
+    /// <summary>A full draw from above right of the player's hands to below right: a flat shot at force 20.</summary>
+    public static string FullShot() => Do("down " + At(6.6f, -1f), "drag " + At(8.7f, -2.95f), "up " + At(8.7f, -2.95f), "wait 0.04");
+
+    public static arrow Flying => Engine.All().Select(g => g.GetComponent<arrow>()).First(a => a != null && a.owner == "archer" && !a.rb.isKinematic);
+
+    /// <summary>Moves an object so that one of its parts stands just ahead of the player's flying arrow.</summary>
+    public static void PutInWay(Transform part, Transform root = null)
+    {
+        Vector3 a = Flying.transform.position;
+        (root ?? part.parent).position += new Vector3(a.x - 0.5f, a.y, 0) - part.position;
+    }
+
+    public static Archer Player => Get<Archer>("archer");
+    public static Archer Enemy => Get<Archer>("enemy");
     public static GameObject Get(string name) => GameObject.Find(name);
     public static T Get<T>(string name) => GameObject.Find(name).GetComponent<T>();
 }

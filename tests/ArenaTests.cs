@@ -203,7 +203,7 @@ public class ArenaTests
         enemy.odelShlem();
         Transform helmet = enemy.transform.Find("shlem2");
         FullShot();
-        PutInWay(helmet, enemy.transform);
+        PutInWay(helmet);
         Assert.Contains("sound dzin", Do("wait 0.3"));
         Assert.Equal(0, enemy.popadaniy);
         Assert.False(helmet.GetComponent<Rigidbody2D>().isKinematic);
@@ -214,5 +214,183 @@ public class ArenaTests
         Assert.True(helmet.GetComponent<Rigidbody2D>().isKinematic);
         Assert.Equal(0.241f, helmet.localPosition.y, 3);
         Assert.False(enemy.transform.Find("head").GetComponent<CircleCollider2D>().isTrigger);
+    }
+
+    [Fact]
+    public void CrateDropsWithAPictureAndExplodesInTime()
+    {
+        Open("Arena", 2);
+        var crate = Get<parachute>("parashut");
+        Do("wait 5.1");
+        Assert.False(crate.rb.isKinematic);
+        Assert.InRange(crate.transform.position.x, -5.5f, 5.5f);
+        Assert.Equal(new[] { crate.objs[(int)crate.boxType] }, crate.objs.Where(o => o != null && o.color.a > 0));
+        Vector3 box = crate.box.transform.position;
+        Assert.Contains("sound vzriv", Do("wait 10"));
+        var exp = Get("exp");
+        Assert.Equal("explosion", exp.GetComponent<Animator>().state);
+        Assert.True(exp.transform.position.y < box.y);
+        Do("wait 0.5");
+        Assert.Equal(new Vector3(0, 6, 0), exp.transform.position);
+        Do("wait 5");
+        Assert.False(crate.rb.isKinematic);
+    }
+
+    [Theory]
+    [InlineData(BoxType.Apple)]
+    [InlineData(BoxType.Shlem)]
+    [InlineData(BoxType.Roger)]
+    public void ArrowExplodesTheCrateForTheShooter(BoxType type)
+    {
+        Open("Arena");
+        var crate = Get<parachute>("parashut");
+        crate.boxType = type;
+        Archer player = Player;
+        player.popadanie(4);
+        FullShot();
+        arrow a = Flying;
+        PutInWay(crate.box.transform);
+        Assert.Contains("sound vzriv", Do("wait 0.2"));
+        Assert.True(a == null);
+        Assert.Equal(type == BoxType.Apple ? 0 : type == BoxType.Roger ? 1005 : 4, player.popadaniy);
+        Assert.Equal(type == BoxType.Shlem, player.transform.Find("shlem2").gameObject.activeSelf);
+    }
+
+    [Theory]
+    [InlineData(BoxType.Empty)]
+    [InlineData(BoxType.Shlem)]
+    public void CrateFallingOnAnArcherGivesItsEffect(BoxType type)
+    {
+        Open("Arena");
+        var crate = Get<parachute>("parashut");
+        crate.boxType = type;
+        Archer enemy = Enemy;
+        crate.transform.position += enemy.transform.Find("head").position + new Vector3(0, 0.8f, 0) - crate.box.transform.position;
+        crate.rb.isKinematic = false;
+        crate.rb.velocity = new Vector2(0, -3);
+        Assert.Equal(type != BoxType.Empty, Do("wait 0.5").Contains("sound vzriv"));
+        Assert.Equal(type == BoxType.Shlem, enemy.transform.Find("shlem2").gameObject.activeSelf);
+        Assert.Equal(0, enemy.popadaniy);
+    }
+
+    [Fact]
+    public void ArrowThroughTheParachuteLetsTheCrateFallFree()
+    {
+        Open("Arena");
+        var crate = Get<parachute>("parashut");
+        Do("wait 5.1");
+        FullShot();
+        arrow a = Flying;
+        PutInWay(crate.transform);
+        Do("wait 0.1");
+        Assert.Equal(0, crate.sr.color.a);
+        Assert.False(crate.GetComponent<ConstantForce2D>().enabled);
+        Assert.False(a.isProcessed);
+        float v = crate.rb.velocity.y;
+        Do("wait 0.1");
+        Assert.Equal(v - 0.981f, crate.rb.velocity.y, 2);
+    }
+
+    [Fact]
+    public void CrateLeavingTheScreenIsStoppedAndDroppedAgain()
+    {
+        Open("Arena");
+        var crate = Get<parachute>("parashut");
+        Do("wait 5.1");
+        crate.transform.position = new Vector3(0, -4.9f, 0);
+        crate.rb.velocity = new Vector2(0, -3);
+        Do("wait 0.1");
+        Assert.True(crate.rb.isKinematic);
+        Assert.Equal(Vector2.zero, crate.rb.velocity);
+        Do("wait 5");
+        Assert.False(crate.rb.isKinematic);
+        Assert.Equal(6.5f, crate.transform.position.y, 1);
+    }
+
+    [Fact]
+    public void AppleHealsTheShooter()
+    {
+        Open("Arena");
+        Archer enemy = Enemy, player = Player;
+        enemy.showApple();
+        player.popadanie(4);
+        new GameObject("arrow1").transform.SetParent(player.transform);
+        FullShot();
+        Transform apple = enemy.transform.Find("apple");
+        PutInWay(apple);
+        Do("wait 0.1");
+        Assert.Equal(0, player.popadaniy);
+        Assert.Equal(100, Life(player), 1);
+        Assert.Null(player.transform.Find("arrow1"));
+        Assert.True(apple.GetComponent<ParticleSystem>().isPlaying);
+        Do("wait 1");
+        Assert.Null(enemy.transform.Find("apple"));
+    }
+
+    [Fact]
+    public void BirdFliesFallsWhenHitAndFliesAgain()
+    {
+        Open("Arena");
+        var bird = Get<Bird>("bird");
+        Do("wait 8");
+        Assert.Equal(0, bird.transform.position.x, 0);
+        FullShot();
+        PutInWay(bird.transform);
+        Assert.Contains("sound shik", Do("wait 0.1"));
+        Assert.False(bird.rb.isKinematic);
+        Assert.Equal("arrow1", bird.transform.GetChild(0).name);
+        float y = bird.transform.position.y;
+        Do("wait 0.3");
+        Assert.True(bird.transform.position.y < y);
+        Do("wait 5");
+        Assert.False(bird.isKilled);
+        Assert.True(bird.rb.isKinematic);
+        Assert.Equal(0, bird.transform.childCount);
+    }
+
+    [Fact]
+    public void HelpHandShowsAfterThreeHundredStepsWithoutAShot()
+    {
+        Open("Arena");
+        Enemy.stopGame();
+        var hand = Get<Animator>("ruka");
+        Do("wait 5.9");
+        Assert.False(hand.GetBool("enabled"));
+        Do("wait 0.2");
+        Assert.True(hand.GetBool("enabled"));
+        Do("wait 2");
+        Assert.False(hand.GetBool("enabled"));
+    }
+
+    [Fact]
+    public void SoundsPlayOnFreeSourcesWithVolumeAndDelay()
+    {
+        Open("Arena");
+        Enemy.stopGame();
+        Archer p = Player;
+        Assert.Equal("sound boom volume 0.5 delay 100\n", Printed(() => Assert.Equal(0.4f, p.PlayAudioFile("boom:0.5#100"), 3)));
+        Printed(() => p.PlayAudioFile("dzin"));
+        Assert.Equal("dzin", p.audios[1].clip.name);
+        Assert.True(p.audios[0].isPlaying);
+        Assert.Equal("sound mech\n", Printed(() => p.StartCoroutine(p.PlaySoundList(new System.Collections.ArrayList { "mech", "death:0.5" }, 0f, null))));
+        Assert.Equal("sound death volume 0.5\n", Do("wait 0.3"));
+        p.sndState = false;
+        Assert.Equal("", Printed(() => Assert.Equal(0, p.PlayAudioFile("boom"))));
+    }
+
+    [Fact]
+    public void TrajectoryHasFiftyPointsAndDrawsThePath()
+    {
+        Open("Arena");
+        Archer p = Player;
+        p.initTraektory();
+        Transform points = Get("traektory").transform;
+        Assert.Equal(50, points.childCount);
+        Assert.Equal("p50", points.GetChild(49).name);
+        string[] lines = Printed(() => p.showTraektory(30, 10)).Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
+        Assert.Equal(49, lines.Length);
+        Vector3 h = p.hands.transform.position;
+        Assert.Equal("line " + (Vector2)h + " -> " + new Vector2(h.x, h.y), lines[0]);
+        Assert.EndsWith("-> " + new Vector2(h.x - 0.3f, h.y + new traektory(30, 10).y(-0.3f)), lines[1]);
     }
 }

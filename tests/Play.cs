@@ -45,12 +45,8 @@ static class Play
 
     public static arrow Flying => Engine.All().Select(g => g.GetComponent<arrow>()).First(a => a != null && a.owner == "archer" && !a.rb.isKinematic);
 
-    /// <summary>Moves an object so that one of its parts stands just ahead of the player's flying arrow.</summary>
-    public static void PutInWay(Transform part, Transform root = null)
-    {
-        Vector3 a = Flying.transform.position;
-        (root ?? part.parent).position += new Vector3(a.x - 0.5f, a.y, 0) - part.position;
-    }
+    /// <summary>Puts the player's flying arrow just right of a target, so that it flies into it.</summary>
+    public static void PutInWay(Transform target) => Flying.transform.position = target.position + new Vector3(0.6f, 0, 0);
 
     public static Archer Player => Get<Archer>("archer");
     public static Archer Enemy => Get<Archer>("enemy");

@@ -100,7 +100,7 @@ namespace Start
             var crate = all.Select(g => g.GetComponent<parachute>()).FirstOrDefault(p => p != null);
             if (crate != null) {
                 string picture = string.Join(" ", crate.objs.Where(o => o != null && o.color.a > 0).Select(o => o.name));
-                Console.WriteLine("crate " + (Vector2)crate.box.transform.position + " " + picture
+                Console.WriteLine("crate " + (Vector2)crate.box.transform.position + On(picture != "", picture)
                     + On(crate.sr.color.a > 0, "parachute") + On(!crate.rb.isKinematic, "falling"));
             }
             var bird = all.Select(g => g.GetComponent<Bird>()).FirstOrDefault(b => b != null);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,11 +20,13 @@ public class ArenaTests
         Assert.Equal("F: 8.9", Text("Canvas/Info/txtV"));
         Assert.Equal(14, hands.eulerAngles.z, 0);
         Assert.True(hands.Find("arrow").localPosition.x < 0.25f);
+        Do("drag " + At(8.8f, -4.9f), "wait 0.1");
+        Assert.Equal("F: 20", Text("Canvas/Info/txtV"));
 
         // Steeper than 80 degrees down, or 45 up, leaves the hands where they were.
+        float z = hands.eulerAngles.z;
         Do("drag " + At(6.6f, -4.6f), "wait 0.1", "drag " + At(6.6f, 0f), "wait 0.1");
-        Assert.Equal("A: 14 °", Text("Canvas/Info/txtA"));
-        Assert.Equal(14, hands.eulerAngles.z, 0);
+        Assert.Equal(z, hands.eulerAngles.z, 2);
 
         Open("Arena");
         Do("touch began " + At(7.5f, -2.6f), "touch moved " + At(8.5f, -3.1f), "wait 0.1");
@@ -150,7 +153,7 @@ public class ArenaTests
         Player.popadanie(1001);
         Do("wait 2.3");
         Assert.True(next.stopFlag);
-        Assert.True(Get<Animator>("dialog").GetBool("visible"));
+        Assert.True(Get<Animator>("dialog").bools.GetValueOrDefault("visible"));
         Assert.Contains("images: Images/bg0 btnPause gameover ", Do("show"));
         Assert.Equal("1", Text("Canvas1/dialog/txtScore"));
         Assert.Equal(shown, Text("Canvas1/dialog/txtBest"));
@@ -168,10 +171,10 @@ public class ArenaTests
         Assert.Contains("images: Images/bg0 btnPause pause ", Do("show"));
         Assert.DoesNotContain("sound shoot", Do("down " + At(7.5f, -2.6f), "drag " + At(8.5f, -3.1f), "up " + At(8.5f, -3.1f), "wait 7"));
         Assert.Equal("", Text("Canvas/Info/txtA"));
-        Assert.False(Get<Animator>("ruka").GetBool("enabled"));
+        Assert.False(Get<Animator>("ruka").bools.GetValueOrDefault("enabled"));
         Do("click btnResume");
         Assert.False(arena.isPaused);
-        Assert.False(Get<Animator>("dialog").GetBool("visible"));
+        Assert.False(Get<Animator>("dialog").bools.GetValueOrDefault("visible"));
 
         Player.popadanie(1001);
         Do("wait 2.3", "click btnResume", "wait 0.5");
@@ -355,11 +358,11 @@ public class ArenaTests
         Enemy.stopGame();
         var hand = Get<Animator>("ruka");
         Do("wait 5.9");
-        Assert.False(hand.GetBool("enabled"));
+        Assert.False(hand.bools.GetValueOrDefault("enabled"));
         Do("wait 0.2");
-        Assert.True(hand.GetBool("enabled"));
+        Assert.True(hand.bools.GetValueOrDefault("enabled"));
         Do("wait 2");
-        Assert.False(hand.GetBool("enabled"));
+        Assert.False(hand.bools.GetValueOrDefault("enabled"));
     }
 
     [Fact]

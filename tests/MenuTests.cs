@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.IO;
 using Start;
@@ -62,9 +63,9 @@ public class MenuTests
         Play.Open("Main");
         Play.Do("down 100 600", "up 100 600", "wait 0.02");
         var dialog = Play.Get<Animator>("dialog");
-        Assert.True(dialog.GetBool("visible"));
+        Assert.True(dialog.bools.GetValueOrDefault("visible"));
         Play.Do("click bg1");
-        Assert.False(dialog.GetBool("visible"));
+        Assert.False(dialog.bools.GetValueOrDefault("visible"));
         Assert.Equal(1, PlayerPrefs.GetInt("bg"));
 
         Play.Open("Arena", samePrefs: true);

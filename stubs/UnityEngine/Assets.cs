@@ -150,7 +150,6 @@ namespace UnityEngine
         }
 
         public void SetBool(string name, bool value) { bools[name] = value; if (value) Started(name); }
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
         public void SetTrigger(string name) { triggers.Add(name); Started(name); }
         public void ResetTrigger(string name) => triggers.Remove(name);
         public void Play(string stateName) { state = stateName; Started(stateName); }

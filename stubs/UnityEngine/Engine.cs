@@ -188,7 +188,7 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { }
     }
 
-    public enum EventType { MouseDown, MouseUp, MouseDrag, Repaint, Layout, mouseDrag = MouseDrag }
+    public enum EventType { MouseDrag, Repaint, mouseDrag = MouseDrag }
 
     public class Event
     {

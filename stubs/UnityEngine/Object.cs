@@ -56,7 +56,6 @@ namespace UnityEngine
             Engine.roots.Add(this);
         }
 
-        public GameObject gameObject => this;
         public void SetActive(bool value) => activeSelf = value;
 
         public T AddComponent<T>() where T : Component, new()
@@ -96,7 +95,6 @@ namespace UnityEngine
         public GameObject gameObject;
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(string type) => gameObject.GetComponent(type);
     }

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public bool isKinematic;
-        public float mass = 1, gravityScale = 1;
+        public float mass = 1;
     }
 
     public class ConstantForce2D : Behaviour
@@ -67,7 +67,7 @@ namespace UnityEngine
         {
             var all = Engine.All().Where(g => g.activeInHierarchy).ToList();
             foreach (var rb in all.Select(g => g.GetComponent<Rigidbody2D>()).Where(Dynamic).ToList()) {
-                Vector2 a = gravity * rb.gravityScale;
+                Vector2 a = gravity;
                 var cf = rb.GetComponent<ConstantForce2D>();
                 if (cf != null && cf.enabled) a += cf.force / rb.mass;
                 rb.velocity += a * dt;

@@ -22,7 +22,6 @@ public class Fader : MonoBehaviour {
 			return;
 		fadeColor.a = alpha;
 		GUI.color = fadeColor;
-		GUI.depth = -1000;
 		GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), Texture2D.whiteTexture);
 		if (!isFadeIn) {
 			alpha = Mathf.Clamp01(alpha + fadeDamp * Time.deltaTime);

@@ -183,7 +183,6 @@ namespace UnityEngine
     public static class GUI
     {
         public static Color color;
-        public static int depth;
         /// <summary>The stand-in renders nothing.</summary>
         public static void DrawTexture(Rect position, Texture image) { }
     }

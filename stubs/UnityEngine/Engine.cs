@@ -195,7 +195,7 @@ namespace UnityEngine
         public static Event current = new Event();
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {

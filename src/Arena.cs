@@ -54,6 +54,7 @@ public class Arena : MyMonoBehaviour {
             leftMouseDown = true;
             click = ClickState.Began;
             pos = Input.mousePosition;
+            arc.start_touch = Camera.main.ScreenToWorldPoint(pos);
         } else if (Input.GetMouseButtonUp(0) && click != ClickState.Ended) {
             DebugLog("set state Ended");
             leftMouseDown = false;
@@ -75,6 +76,7 @@ public class Arena : MyMonoBehaviour {
                 case TouchPhase.Began:
                     DebugLog("Began Pos: " + touch.position);
                     click = ClickState.Began;
+                    arc.start_touch = Camera.main.ScreenToWorldPoint(touch.position);
                     break;
                 case TouchPhase.Moved:
                     DebugLog("Moved Pos: " + touch.position);
@@ -169,7 +171,7 @@ public class Arena : MyMonoBehaviour {
         // split on the comma.
         s = s.Replace("(", string.Empty).Replace(")", string.Empty).Replace(" ", string.Empty);
         string[] p = s.Split(',');
-        Vector2 v2 = new Vector2(float.Parse(p[0]),float.Parse(p[1]));
+        Vector2 v2 = new Vector2(float.Parse(p[0], System.Globalization.CultureInfo.InvariantCulture),float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture));
         return v2;
     }
 

@@ -41,6 +41,8 @@ public class Bird : MyMonoBehaviour {
         ani.SetBool("mahaon", true);
         transform.localPosition = spos;
         transform.rotation = new Quaternion();
+        rb.velocity = Vector2.zero;
+        rb.isKinematic = true;
 
         // Kills any leftover move tween so two tweens never drive the position together.
         if (tw != null) tw.Kill();
@@ -74,6 +76,7 @@ public class Bird : MyMonoBehaviour {
 
     private void OnBecameInvisible() {
         DebugLog("OnBecameInvisible");
+        if (tw != null) tw.Kill();
         transform.localPosition = spos;
         rb.isKinematic = true;
         // The pending flight is replaced, not added to, so there is only ever one fly coroutine.

@@ -89,7 +89,8 @@ static class Cache
 		if (_cache.ContainsKey (cKey)) {
 			i = _cache [cKey];
 		} else {
-			i = Get (o.name).transform.Find (key).gameObject;
+			Transform t = Get (o.name).transform.Find (key);
+			i = t != null ? t.gameObject : null;
 			if (i != null) {
 				Add(cKey, i);
 			}

@@ -37,6 +37,7 @@ public class parachute : MyMonoBehaviour
 
     void Start()
     {
+        base.Start();
         DebugLog("Start");
 
         updateBoxTypes();
@@ -80,6 +81,7 @@ public class parachute : MyMonoBehaviour
             //респавн
 		    transform.position = new Vector2(transform.position.x, 6.79f);
             PlayAudioFile("vzriv");
+		    if (coStart != null) StopCoroutine(coStart);
 		    coStart = startNewBox();
 		    if (coStart != null) StartCoroutine(coStart);
 		}
@@ -96,7 +98,8 @@ public class parachute : MyMonoBehaviour
 		rb.isKinematic = true;
 		transform.rotation = new Quaternion();
 
-		// Starts the delayed respawn after startInterval seconds.
+		// Starts the delayed respawn after startInterval seconds, in place of one still pending.
+		if (coStart != null) StopCoroutine(coStart);
 		coStart = startNewBox();
 		if (coStart != null) StartCoroutine(coStart);
 	}

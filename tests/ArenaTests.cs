@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -235,7 +236,8 @@ public class ArenaTests
         Assert.True(exp.transform.position.y < box.y);
         Do("wait 0.5");
         Assert.Equal(new Vector3(0, 6, 0), exp.transform.position);
-        Do("wait 5");
+        crate.debug = true;
+        Assert.Single(Regex.Matches(Do("wait 5"), "generateBoxType"));
         Assert.False(crate.rb.isKinematic);
     }
 
@@ -377,6 +379,7 @@ public class ArenaTests
         Assert.True(p.audios[0].isPlaying);
         Assert.Equal("sound mech\n", Printed(() => p.StartCoroutine(p.PlaySoundList(new System.Collections.ArrayList { "mech", "death:0.5" }, 0f, null))));
         Assert.Equal("sound death volume 0.5\n", Do("wait 0.3"));
+        Assert.Equal(0, p.PlayAudioFile("nosuch"));
         p.sndState = false;
         Assert.Equal("", Printed(() => Assert.Equal(0, p.PlayAudioFile("boom"))));
     }

@@ -258,12 +258,12 @@ public class Archer : MyMonoBehaviour {
     public Vector2 autoRotateHands() {
         DebugLog("autoRotateHands");
 
-        float angle = Random.Range((float)jal.min, (float)jal.max);
+        float angle = Random.Range(jal.min, jal.max);
         dist = Random.Range(0.5f, maxDist);
         Vector2 v = new Vector2(0, Random.Range(2, 7));
         var a = Cache.Get("archer");
         if (a != null) {
-            float angle2 = Mathf.Atan2(a.transform.position.y - transform.position.y, a.transform.position.x - transform.position.x) * 57.29578f;
+            float angle2 = Mathf.Atan2(a.transform.position.y - transform.position.y, a.transform.position.x - transform.position.x) * Mathf.Rad2Deg;
             // The random angle is never allowed below the straight line to the player's archer, so
             // the robot never aims under its target.
             if (angle < angle2) {
@@ -288,7 +288,7 @@ public class Archer : MyMonoBehaviour {
             angle = v.x;
             // Turns the chosen speed back into a draw distance for the hand animation; this is the
             // inverse of sfactor = maxForce*dist/maxDist.
-            dist = (v.y * maxDist) / maxForce; ;
+            dist = (v.y * maxDist) / maxForce;
             v = autoRotateHands(angle, dist);
         }
         return v;

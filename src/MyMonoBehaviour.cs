@@ -105,7 +105,7 @@ public class MyMonoBehaviour : MonoBehaviour
 			filename = xx [0];
 			vol = float.Parse (xx[1]);
 		}
-		AudioClip clip = (AudioClip)Resources.Load ("Sounds/" + filename, typeof(AudioClip)) as AudioClip;		
+		AudioClip clip = Resources.Load ("Sounds/" + filename, typeof(AudioClip)) as AudioClip;		
 		if (clip != null) 
 		{
 			audio = getFreeAudioSource();

@@ -94,7 +94,7 @@ public class parachute : MyMonoBehaviour
 	    if (coSamolikvid != null) StopCoroutine(coSamolikvid);
 
 		//зафиксировать
-		rb.velocity = new UnityEngine.Vector3();
+		rb.velocity = Vector2.zero;
 		rb.isKinematic = true;
 		transform.rotation = new Quaternion();
 

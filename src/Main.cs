@@ -45,7 +45,7 @@ public class Main : MyMonoBehaviour
 			click = ClickState.Ended;
 			pos = Input.mousePosition;
 		}
-		if(leftMouseDown && Event.current.type == EventType.mouseDrag){
+		if(leftMouseDown && Event.current.type == EventType.MouseDrag){
 			DebugLog ("set state Moved");
 			click = ClickState.Moved;
 			pos = Input.mousePosition;
@@ -53,24 +53,24 @@ public class Main : MyMonoBehaviour
 		// Touch runs last, so it overrides the mouse state set in the same call.
 		if(Input.touchCount > 0){
 			DebugLog("Touch detected");
-			Touch t1 = Input.GetTouch(0);
-			switch(t1.phase){
+			Touch touch = Input.GetTouch(0);
+			switch(touch.phase){
 			case TouchPhase.Began:
-				DebugLog("Began Pos: " + t1.position);
+				DebugLog("Began Pos: " + touch.position);
 				click = ClickState.Began;
 				break;
 			case TouchPhase.Moved:
-				DebugLog("Moved Pos: " + t1.position);
+				DebugLog("Moved Pos: " + touch.position);
 				click = ClickState.Moved;
 				break;
 			case TouchPhase.Ended:
-				DebugLog("Ended Pos: " + t1.position);
+				DebugLog("Ended Pos: " + touch.position);
 				click = ClickState.Ended;
 				break;
 			default:
 				break;
 			}
-			pos = t1.position;
+			pos = touch.position;
 		}
 	}
 

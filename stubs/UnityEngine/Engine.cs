@@ -187,7 +187,7 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { }
     }
 
-    public enum EventType { MouseDrag, Repaint, mouseDrag = MouseDrag }
+    public enum EventType { MouseDrag, Repaint }
 
     public class Event
     {

@@ -36,11 +36,11 @@ public class Livebar : MyMonoBehaviour
 		cur_p = v;
 		// Scale is 1.12 per point and y moves linearly toward 0. For example, v = 50 gives scale
 		// 56 and y ≈ -0.278. v = 0 gives scale 0 and y = -0.5551.
-		float y = v * k_p;
-		float yy = y_start * (1 - 0.01f * v);
+		float scale = v * k_p;
+		float y = y_start * (1 - 0.01f * v);
 		filler.transform.localPosition = new Vector2(
-			filler.transform.localPosition.x, yy);
-		filler.transform.localScale = new Vector3(1, y, 1);
+			filler.transform.localPosition.x, y);
+		filler.transform.localScale = new Vector3(1, scale, 1);
 	}
 
 	

@@ -58,7 +58,7 @@ public class arrow : MyMonoBehaviour
 			return;
 		}
 		// The parent's name is compared with owner so the shooter's own parts are ignored.
-		string b = (col.gameObject.transform.parent != null ? col.gameObject.transform.parent.name : string.Empty);
+		string parentName = (col.gameObject.transform.parent != null ? col.gameObject.transform.parent.name : string.Empty);
 		if (col.gameObject.name.Contains ("arrow") && col.gameObject.GetComponent <Rigidbody2D>().isKinematic) {
 		}
 		// A crate hit by an arrow explodes and affects the shooter, not an opponent. The arrow is
@@ -84,13 +84,13 @@ public class arrow : MyMonoBehaviour
 		}
 		// A knocked-off helmet falls freely. The head collider becomes a trigger, so later arrows
 		// count as head hits.
-		if (b != owner && col.gameObject.name.Contains ("shlem")) {
-			Rigidbody2D rb = col.gameObject.GetComponent<Rigidbody2D>();
-			rb.isKinematic = false;
+		if (parentName != owner && col.gameObject.name.Contains ("shlem")) {
+			Rigidbody2D shlemRb = col.gameObject.GetComponent<Rigidbody2D>();
+			shlemRb.isKinematic = false;
 			GameObject h = col.gameObject.transform.parent.gameObject;
 			h = h.transform.Find("head").gameObject;
-			CircleCollider2D bc = h.GetComponent <CircleCollider2D>();
-			bc.isTrigger = true;
+			CircleCollider2D cc = h.GetComponent <CircleCollider2D>();
+			cc.isTrigger = true;
 			isProcessed = true;
 			
 			PlayAudioFile("dzin");
@@ -103,7 +103,7 @@ public class arrow : MyMonoBehaviour
 		if (isProcessed) {
 			return;
 		}
-		string b = (other.gameObject.transform.parent != null ? other.gameObject.transform.parent.name : string.Empty);
+		string parentName = (other.gameObject.transform.parent != null ? other.gameObject.transform.parent.name : string.Empty);
 		// A hit parachute turns invisible and loses its constant force. The arrow flies on.
 		if (other.gameObject.name.Contains ("parashut")) 
 		{
@@ -118,8 +118,8 @@ public class arrow : MyMonoBehaviour
 			
 		}else{
 		// Everything except the shooter's own parts and other arrows.
-		if (b != owner && !other.gameObject.name.Contains ("arrow")) {
-						DebugLog ("Popal v: " + b + " kuda:" + other.gameObject.name);
+		if (parentName != owner && !other.gameObject.name.Contains ("arrow")) {
+						DebugLog ("Popal v: " + parentName + " kuda:" + other.gameObject.name);
 						GameObject obj = other.gameObject.transform.parent.gameObject;
 						Archer ar = obj.GetComponent<Archer> ();
 						// An apple heals the shooter, plays its particles, and is destroyed once
@@ -137,11 +137,11 @@ public class arrow : MyMonoBehaviour
 			});
 			isProcessed = true;
 						} else if (other.gameObject.name.Contains ("shlem")) {
-							Rigidbody2D rb = other.gameObject.GetComponent<Rigidbody2D>();
-							rb.isKinematic = false;
+							Rigidbody2D shlemRb = other.gameObject.GetComponent<Rigidbody2D>();
+							shlemRb.isKinematic = false;
 							// The helmet is pushed away at 3 units/s, opposite to its wearer's
 							// znak.
-							rb.velocity = new Vector2(-ar.znak * 3, 0);
+							shlemRb.velocity = new Vector2(-ar.znak * 3, 0);
 			isProcessed = true;
 			
 							PlayAudioFile("dzin");

@@ -117,7 +117,7 @@ public class MyMonoBehaviour : MonoBehaviour
 			}
 			DebugLog ("CLIP NAME:" + audio.clip.name + " LENGTH:" + audio.clip.length);
 		}		
-		return clip != null ? audio.clip.length : 0;
+		return clip != null ? clip.length : 0;
 		
 	}
 	/// <summary>
